@@ -10,8 +10,9 @@ using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.SceneManagement;
 
-Room.Build(("Ada", new Vector3(0f, 0f, 0f)), ("Bram", new Vector3(4f, 0f, 6f)), ("Cleo", new Vector3(-5f, 0f, 8f)), ("Dov", new Vector3(8f, 0f, -3f)));
+// BepInEx loads plugins as the game starts, before any run has loaded.
 new GameObject("BepInEx_Manager").AddComponent<Plugin>();
+Room.Build(("Ada", new Vector3(0f, 0f, 0f)), ("Bram", new Vector3(4f, 0f, 6f)), ("Cleo", new Vector3(-5f, 0f, 8f)), ("Dov", new Vector3(8f, 0f, -3f)));
 Engine.Frame();
 
 string line;
@@ -79,6 +80,7 @@ while ((line = Console.ReadLine()) != null)
 
             break;
         case "scouts":
+            Engine.Frame();
             foreach (var scout in Character.AllCharacters.Where(c => c.IsPlayerControlled))
             {
                 Console.WriteLine("  " + Describe(scout));
@@ -86,6 +88,7 @@ while ((line = Console.ReadLine()) != null)
 
             break;
         case "world":
+            Engine.Frame();
             World();
             break;
         default:

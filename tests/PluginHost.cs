@@ -14,7 +14,7 @@ namespace IsntItReallyFunHuh.Tests
 {
     /// <summary>
     /// Each test gets the room the example builds (Ada is local and hosts; Bram, Cleo and Dov
-    /// are the others) and the plugin loaded as BepInEx's chainloader loads it.
+    /// are the others) and the plugin loaded before it, as BepInEx's chainloader loads it at game start.
     /// </summary>
     public abstract class PluginHost : IDisposable
     {
@@ -23,8 +23,11 @@ namespace IsntItReallyFunHuh.Tests
         protected PluginHost()
         {
             Console.SetOut(Log);
-            Room.Build(("Ada", new Vector3(0f, 0f, 0f)), ("Bram", new Vector3(4f, 0f, 6f)), ("Cleo", new Vector3(-5f, 0f, 8f)), ("Dov", new Vector3(8f, 0f, -3f)));
+            Engine.Reset();
+            // Seeded, so a test that rolls pranks or places spawns repeats itself.
+            UnityEngine.Random.InitState(1);
             new GameObject("BepInEx_Manager").AddComponent<Plugin>();
+            Room.Build(("Ada", new Vector3(0f, 0f, 0f)), ("Bram", new Vector3(4f, 0f, 6f)), ("Cleo", new Vector3(-5f, 0f, 8f)), ("Dov", new Vector3(8f, 0f, -3f)));
             // A scene load clears the plugin's static prank state that an earlier test left, and
             // the wait lets its caption run out.
             SceneManager.LoadScene("Level_1");

@@ -88,7 +88,6 @@ public static class Room
 
     public static void Build(params (string name, Vector3 position)[] scouts)
     {
-        Engine.Reset();
         PhotonNetwork.InRoom = true;
         LoadingScreenHandler.loading = false;
         for (var i = 0; i < scouts.Length; i++)
