@@ -66,14 +66,19 @@ namespace IsntItReallyFunHuh.Tests
         }
 
         [Fact]
-        public void Menu_lets_the_scout_move_when_blocking_is_off_and_closes_on_a_scene_load()
+        public void Menu_lets_the_scout_move_when_blocking_is_off_and_a_scene_load_resets_it_all()
         {
             Plugin.Settings.BlockGameplayInput.Value = false;
+            Plugin.Settings.DirectorEnabled.Value = true;
             Press(Key.F8);
             Press(Key.W);
             Assert.Equal(1f, Ada.transform.position.z);
+            Click("Spawns", "Spawn zombies");
+            Assert.True(Plugin.Director.SecondsLeft > 0f);
 
             SceneManager.LoadScene("Level_2");
+            Assert.Equal(0f, Plugin.Director.SecondsLeft);
+            Assert.Equal(0, Pranks.SpawnPranks.Count);
             Assert.DoesNotContain("Targets", Screen());
         }
 

@@ -13,16 +13,10 @@ namespace BepInEx
     {
         public BepInPlugin(string GUID, string Name, string Version)
         {
-            this.GUID = GUID;
             this.Name = Name;
-            this.Version = Version;
         }
 
-        public string GUID { get; }
-
         public string Name { get; }
-
-        public string Version { get; }
     }
 
     public abstract class BaseUnityPlugin : MonoBehaviour
@@ -42,18 +36,18 @@ namespace BepInEx.Logging
 {
     public class ManualLogSource
     {
+        private readonly string _sourceName;
+
         public ManualLogSource(string sourceName)
         {
-            SourceName = sourceName;
+            _sourceName = sourceName;
         }
-
-        public string SourceName { get; }
 
         public void LogInfo(object data) => Write("Info", data);
 
         public void LogWarning(object data) => Write("Warning", data);
 
-        private void Write(string level, object data) => Console.WriteLine($"[{level,-7}:{SourceName}] {data}");
+        private void Write(string level, object data) => Console.WriteLine($"[{level,-7}:{_sourceName}] {data}");
     }
 }
 
@@ -91,11 +85,8 @@ namespace BepInEx.Configuration
     {
         public ConfigDescription(string description, AcceptableValueBase acceptableValues = null)
         {
-            Description = description;
             AcceptableValues = acceptableValues;
         }
-
-        public string Description { get; }
 
         public AcceptableValueBase AcceptableValues { get; }
     }
@@ -107,24 +98,23 @@ namespace BepInEx.Configuration
 
     public class AcceptableValueRange<T> : AcceptableValueBase where T : IComparable
     {
+        private readonly T _min;
+        private readonly T _max;
+
         public AcceptableValueRange(T minValue, T maxValue)
         {
-            MinValue = minValue;
-            MaxValue = maxValue;
+            _min = minValue;
+            _max = maxValue;
         }
-
-        public T MinValue { get; }
-
-        public T MaxValue { get; }
 
         public override object Clamp(object value)
         {
-            if (MinValue.CompareTo(value) > 0)
+            if (_min.CompareTo(value) > 0)
             {
-                return MinValue;
+                return _min;
             }
 
-            return MaxValue.CompareTo(value) < 0 ? MaxValue : value;
+            return _max.CompareTo(value) < 0 ? _max : value;
         }
     }
 }

@@ -17,7 +17,6 @@ public enum BodypartType
 
 public class Bodypart
 {
-    public BodypartType partType;
     public Rigidbody Rig;
 }
 
@@ -46,7 +45,6 @@ public class CharacterRefs
     public CharacterAfflictions afflictions;
     public CharacterCustomization customization;
     public CharacterItems items;
-    public PhotonView view;
 }
 
 public class CharacterInput : MonoBehaviour
@@ -107,12 +105,11 @@ public class Character : MonoBehaviourPun
     /// <summary>The torso, a metre above the feet.</summary>
     public Vector3 Center => transform.position + Vector3.up;
 
-    public Bodypart GetBodypart(BodypartType type) => new() { partType = type, Rig = GetComponent<Rigidbody>() };
+    public Bodypart GetBodypart(BodypartType type) => new() { Rig = GetComponent<Rigidbody>() };
 
     private void Awake()
     {
         AllCharacters.Add(this);
-        refs.view = photonView;
         refs.afflictions = GetComponent<CharacterAfflictions>();
         refs.customization = GetComponent<CharacterCustomization>();
         refs.items = GetComponent<CharacterItems>();

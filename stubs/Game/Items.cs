@@ -27,15 +27,8 @@ public class SingletonAsset<T> where T : SingletonAsset<T>, new()
     public static T Instance { get; } = new();
 }
 
-public class ItemUIData
-{
-    public string itemName;
-}
-
 public class Item : MonoBehaviourPun
 {
-    public ushort itemID;
-    public ItemUIData UIData = new();
 }
 
 /// <summary>Empty until a run has loaded; the room builder fills it.</summary>

@@ -8,7 +8,6 @@ public static class HelperFunctions
 {
     public enum LayerType
     {
-        AllPhysical,
         TerrainMap
     }
 
@@ -127,18 +126,13 @@ public static class Room
         var items = ItemDatabase.Instance.Objects;
         items.Clear();
         PhotonNetwork.Prefabs.Clear();
-        for (var i = 0; i < ItemNames.Length; i++)
+        foreach (var name in ItemNames)
         {
-            var item = new GameObject(ItemNames[i]).AddComponent<Item>();
-            item.itemID = (ushort)i;
-            item.UIData.itemName = ItemNames[i];
-            items.Add(item);
-            PhotonNetwork.Prefabs["0_Items/" + item.name] = spawned =>
+            items.Add(new GameObject(name).AddComponent<Item>());
+            PhotonNetwork.Prefabs["0_Items/" + name] = spawned =>
             {
-                spawned.name = item.name;
-                var copy = spawned.AddComponent<Item>();
-                copy.itemID = item.itemID;
-                copy.UIData = item.UIData;
+                spawned.name = name;
+                spawned.AddComponent<Item>();
             };
         }
 

@@ -17,7 +17,7 @@ namespace Photon.Realtime
             NickName = nickName;
         }
 
-        public string NickName { get; set; }
+        public string NickName { get; }
 
         public bool IsMasterClient => Pun.PhotonNetwork.MasterClient == this;
     }
@@ -30,7 +30,6 @@ namespace Photon.Pun
     public enum RpcTarget
     {
         All,
-        Others,
         MasterClient
     }
 

@@ -222,7 +222,7 @@ namespace UnityEngine
     {
         public static Event current { get; } = new();
 
-        public Vector2 mousePosition { get; set; }
+        public Vector2 mousePosition { get; }
     }
 
     public sealed class GUIContent
@@ -230,14 +230,11 @@ namespace UnityEngine
         public GUIContent(string text = null, string tooltip = null)
         {
             this.text = text;
-            this.tooltip = tooltip;
         }
 
         public static GUIContent none => new();
 
         public string text { get; }
-
-        public string tooltip { get; }
     }
 
     public sealed class GUIStyleState

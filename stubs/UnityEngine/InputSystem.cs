@@ -6,12 +6,12 @@ namespace UnityEngine.InputSystem
 {
     public enum Key
     {
-        None,
-        Space,
-        Enter,
         Escape,
-        A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        F1, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12
+        A,
+        D,
+        S,
+        W,
+        F8
     }
 
     public sealed class KeyControl

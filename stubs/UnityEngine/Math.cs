@@ -166,14 +166,12 @@ namespace UnityEngine
     {
         Normal,
         Bold,
-        Italic,
-        BoldAndItalic
+        Italic
     }
 
     public enum TextAnchor
     {
         UpperLeft,
-        MiddleLeft,
         MiddleCenter
     }
 
@@ -222,9 +220,7 @@ namespace UnityEngine
 
     public enum QueryTriggerInteraction
     {
-        UseGlobal,
-        Ignore,
-        Collide
+        Ignore
     }
 
     public struct RaycastHit
