@@ -26,74 +26,82 @@ while ((line = Console.ReadLine()) != null)
 
     var arg = parts.Length > 1 ? parts[1].Trim() : string.Empty;
     Console.WriteLine("> " + line.Trim());
-    switch (parts[0])
+    // A mistyped command is reported and the run goes on.
+    try
     {
-        case "key":
-            Keyboard.Press(Enum.Parse<Key>(arg, true));
-            Engine.Frame();
-            break;
-        case "click":
-            // "click Chase #2" clicks the second button of that text.
-            var nth = arg.LastIndexOf(" #", StringComparison.Ordinal);
-            GUI.ClickNext(nth < 0 ? arg : arg[..nth], nth < 0 ? 1 : int.Parse(arg[(nth + 2)..]));
-            Engine.Frame();
-            if (GUI.Missed != null)
-            {
-                Console.WriteLine($"(nothing on screen reads '{GUI.Missed}')");
-            }
+        switch (parts[0])
+        {
+            case "key":
+                Keyboard.Press(Enum.Parse<Key>(arg, true));
+                Engine.Frame();
+                break;
+            case "click":
+                // "click Chase #2" clicks the second button of that text.
+                var nth = arg.LastIndexOf(" #", StringComparison.Ordinal);
+                GUI.ClickNext(nth < 0 ? arg : arg[..nth], nth < 0 ? 1 : int.Parse(arg[(nth + 2)..]));
+                Engine.Frame();
+                if (GUI.Missed != null)
+                {
+                    Console.WriteLine($"(nothing on screen reads '{GUI.Missed}')");
+                }
 
-            break;
-        case "slide":
-            var slide = arg.Split(' ');
-            GUI.SlideNext(int.Parse(slide[0]), float.Parse(slide[1], CultureInfo.InvariantCulture));
-            Engine.Frame();
-            break;
-        case "type":
-            GUI.TypeNext(arg);
-            Engine.Frame();
-            break;
-        case "wait":
-            Engine.Run(float.Parse(arg, CultureInfo.InvariantCulture));
-            break;
-        case "aim":
-            var camera = MainCamera.instance.transform;
-            camera.position = Character.localCharacter.Center;
-            camera.forward = Scout(arg).Center - camera.position;
-            Engine.Frame();
-            break;
-        case "host":
-        case "guest":
-            PhotonNetwork.MasterClient = parts[0] == "host" ? PhotonNetwork.LocalPlayer : Scout("Bram").photonView.Owner;
-            Engine.Frame();
-            Console.WriteLine(PhotonNetwork.IsMasterClient ? "You are the lobby host." : "You are a guest; Bram hosts.");
-            break;
-        case "scene":
-            SceneManager.LoadScene("Level_1");
-            Engine.Frame();
-            break;
-        case "show":
-            Engine.Frame();
-            foreach (var drawn in GUI.Drawn.Where((text, i) => i == 0 || text != GUI.Drawn[i - 1]))
-            {
-                Console.WriteLine("  " + drawn);
-            }
+                break;
+            case "slide":
+                var slide = arg.Split(' ');
+                GUI.SlideNext(int.Parse(slide[0]), float.Parse(slide[1], CultureInfo.InvariantCulture));
+                Engine.Frame();
+                break;
+            case "type":
+                GUI.TypeNext(arg);
+                Engine.Frame();
+                break;
+            case "wait":
+                Engine.Run(float.Parse(arg, CultureInfo.InvariantCulture));
+                break;
+            case "aim":
+                var camera = MainCamera.instance.transform;
+                camera.position = Character.localCharacter.Center;
+                camera.forward = Scout(arg).Center - camera.position;
+                Engine.Frame();
+                break;
+            case "host":
+            case "guest":
+                PhotonNetwork.MasterClient = parts[0] == "host" ? PhotonNetwork.LocalPlayer : Scout("Bram").photonView.Owner;
+                Engine.Frame();
+                Console.WriteLine(PhotonNetwork.IsMasterClient ? "You are the lobby host." : "You are a guest; Bram hosts.");
+                break;
+            case "scene":
+                SceneManager.LoadScene("Level_1");
+                Engine.Frame();
+                break;
+            case "show":
+                Engine.Frame();
+                foreach (var drawn in GUI.Drawn.Where((text, i) => i == 0 || text != GUI.Drawn[i - 1]))
+                {
+                    Console.WriteLine("  " + drawn);
+                }
 
-            break;
-        case "scouts":
-            Engine.Frame();
-            foreach (var scout in Character.AllCharacters.Where(c => c.IsPlayerControlled))
-            {
-                Console.WriteLine("  " + Describe(scout));
-            }
+                break;
+            case "scouts":
+                Engine.Frame();
+                foreach (var scout in Character.AllCharacters.Where(c => c.IsPlayerControlled))
+                {
+                    Console.WriteLine("  " + Describe(scout));
+                }
 
-            break;
-        case "world":
-            Engine.Frame();
-            World();
-            break;
-        default:
-            Console.WriteLine("Unknown command. Commands: key, click, slide, type, wait, aim, host, guest, scene, show, scouts, world.");
-            break;
+                break;
+            case "world":
+                Engine.Frame();
+                World();
+                break;
+            default:
+                Console.WriteLine("Unknown command. Commands: key, click, slide, type, wait, aim, host, guest, scene, show, scouts, world.");
+                break;
+        }
+    }
+    catch (Exception e) when (e is ArgumentException or FormatException or IndexOutOfRangeException)
+    {
+        Console.WriteLine($"(cannot do that: {e.Message})");
     }
 }
 

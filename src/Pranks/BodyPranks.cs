@@ -33,7 +33,7 @@ namespace IsntItReallyFunHuh.Pranks
 
         public static void Trip(Character target, float amount)
         {
-            // 1 s on the floor at the lowest strength, 5 s at full.
+            // Seconds on the floor grow with the strength: 1.2 s at the lowest (5%), 5 s at full.
             Rpc.Send(target, "RPCA_Fall", 1f + (4f * amount));
         }
 
@@ -122,7 +122,7 @@ namespace IsntItReallyFunHuh.Pranks
 
         private static Vector3 SkyAbove(Character target, float amount)
         {
-            // 60 m up at the lowest strength, 300 m at full.
+            // The height grows with the strength: 62.5 m at the lowest (5%), 300 m at full.
             return target.transform.position + (Vector3.up * (50f + (250f * amount)));
         }
 

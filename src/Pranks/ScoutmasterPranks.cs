@@ -15,7 +15,7 @@ namespace IsntItReallyFunHuh.Pranks
                 throw new InvalidOperationException("There is no Scoutmaster in this scene.");
             }
 
-            // The target is forced for 20 s at the lowest strength and 120 s at full, so the
+            // The target is forced for 25 s at the lowest strength (5%) and 120 s at full, so the
             // Scoutmaster does not drop it for somebody closer.
             var seconds = 20f + (100f * amount);
             foreach (var scoutmaster in Scoutmaster.AllScoutmasters.ToArray())

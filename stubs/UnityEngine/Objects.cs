@@ -324,17 +324,14 @@ namespace UnityEngine
 
     public sealed class Texture2D : Texture
     {
-        private readonly Color[] _pixels;
+        private readonly Color[,] _pixels;
 
         public Texture2D(int width, int height)
         {
-            _pixels = new Color[width * height];
-            this.width = width;
+            _pixels = new Color[width, height];
         }
 
-        public int width { get; }
-
-        public void SetPixel(int x, int y, Color color) => _pixels[(y * width) + x] = color;
+        public void SetPixel(int x, int y, Color color) => _pixels[x, y] = color;
 
         public void Apply()
         {
