@@ -60,7 +60,6 @@ public class Player : MonoBehaviourPun
 {
     public ItemSlot[] itemSlots = { new(0), new(1), new(2) };
     public ItemSlot backpackSlot = new(3);
-    public Character character;
 
     /// <summary>The three item slots, then the backpack.</summary>
     public IEnumerable<ItemSlot> Slots => itemSlots.Append(backpackSlot);

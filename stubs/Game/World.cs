@@ -105,7 +105,6 @@ public static class Room
             var playerObject = new GameObject(scouts[i].name + " (player)");
             playerObject.AddComponent<PhotonView>().Owner = owner;
             character.player = playerObject.AddComponent<Player>();
-            character.player.character = character;
             if (i == 0)
             {
                 Character.localCharacter = character;
