@@ -39,11 +39,13 @@ public class MushroomZombie : MonoBehaviourPun
     public State currentState;
     public Character character;
     public Character currentTarget;
-    public bool renderersHidden;
 
     private void Awake() => character = GetComponent<Character>();
 
-    public void HideAllRenderers() => renderersHidden = true;
+    /// <summary>Nothing is rendered here, so there is nothing to hide.</summary>
+    public void HideAllRenderers()
+    {
+    }
 
     public void WakeUpFromSleep()
     {
