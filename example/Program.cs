@@ -36,13 +36,23 @@ while ((line = Console.ReadLine()) != null)
                 Engine.Frame();
                 break;
             case "click":
-                // "click Chase #2" clicks the second button of that text.
+            case "hover":
+                // "click Chase #2" clicks the second button of that text; hover takes the same form.
                 var nth = arg.LastIndexOf(" #", StringComparison.Ordinal);
-                GUI.ClickNext(nth < 0 ? arg : arg[..nth], nth < 0 ? 1 : int.Parse(arg[(nth + 2)..]));
-                Engine.Frame();
-                if (GUI.Missed != null)
+                var (text, count) = (nth < 0 ? arg : arg[..nth], nth < 0 ? 1 : int.Parse(arg[(nth + 2)..]));
+                if (parts[0] == "click")
                 {
-                    Console.WriteLine($"(nothing on screen reads '{GUI.Missed}')");
+                    GUI.ClickNext(text, count);
+                }
+                else
+                {
+                    GUI.HoverNext(text, count);
+                }
+
+                Engine.Frame();
+                if ((parts[0] == "click" ? GUI.Missed : GUI.HoverMissed) is { } missed)
+                {
+                    Console.WriteLine($"(nothing on screen reads '{missed}')");
                 }
 
                 break;
@@ -81,6 +91,8 @@ while ((line = Console.ReadLine()) != null)
                     Console.WriteLine("  " + drawn);
                 }
 
+                var cursorFree = Cursor.visible && Cursor.lockState == CursorLockMode.None;
+                Console.WriteLine($"  (game: pause menu {(GUIManager.instance.pauseMenuOpen ? "open" : "closed")}, cursor {(cursorFree ? "free" : "locked")})");
                 break;
             case "scouts":
                 Engine.Frame();
@@ -95,7 +107,7 @@ while ((line = Console.ReadLine()) != null)
                 World();
                 break;
             default:
-                Console.WriteLine("Unknown command. Commands: key, click, slide, type, wait, aim, host, guest, scene, show, scouts, world.");
+                Console.WriteLine("Unknown command. Commands: key, click, hover, slide, type, wait, aim, host, guest, scene, show, scouts, world.");
                 break;
         }
     }

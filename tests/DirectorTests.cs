@@ -71,6 +71,20 @@ namespace IsntItReallyFunHuh.Tests
         }
 
         [Fact]
+        public void Footer_shows_the_hovered_pranks_hint_or_the_host_only_text_for_a_guest()
+        {
+            Press(Key.F8);
+            Click("Pranks");
+            Assert.Contains(Loc.Get("window.amount_hint"), Screen());
+            GUI.HoverNext("Trip");
+            Assert.Contains("A sudden meeting with the ground.", Screen());
+
+            Guest();
+            GUI.HoverNext("Zombify");
+            Assert.Contains(Loc.Get("window.host_only"), Screen());
+        }
+
+        [Fact]
         public void Captions_follow_a_prank_run_out_and_can_be_turned_off()
         {
             var captions = Enumerable.Range(0, 12).Select(i => Loc.Get("caption." + i)).ToList();

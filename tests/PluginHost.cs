@@ -18,12 +18,20 @@ namespace IsntItReallyFunHuh.Tests
     /// </summary>
     public abstract class PluginHost : IDisposable
     {
+        /// <summary>The plugin's config file, under the test run's working directory.</summary>
+        protected const string ConfigPath = "BepInEx/config/" + Plugin.Guid + ".cfg";
+
         private readonly TextWriter _console = Console.Out;
 
         protected PluginHost()
         {
             Console.SetOut(Log);
             Engine.Reset();
+            // Each test starts from the defaults, whatever an earlier test saved.
+            if (File.Exists(ConfigPath))
+            {
+                File.Delete(ConfigPath);
+            }
             // Seeded, so a test that rolls pranks or places spawns repeats itself.
             UnityEngine.Random.InitState(1);
             new GameObject("BepInEx_Manager").AddComponent<Plugin>();

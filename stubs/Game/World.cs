@@ -43,14 +43,14 @@ public class GUIManager : MonoBehaviour
 
     private void Update() => UpdatePaused();
 
-    /// <summary>Opens the pause menu when the local scout pressed pause, then clears the press.</summary>
+    /// <summary>Opens or closes the pause menu when the local scout pressed pause, then clears the press.</summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void UpdatePaused()
     {
         var input = Character.localCharacter?.input;
         if (input != null && input.pauseWasPressed)
         {
-            pauseMenuOpen = true;
+            pauseMenuOpen = !pauseMenuOpen;
             input.pauseWasPressed = false;
         }
     }

@@ -1,7 +1,7 @@
 // Stand-in for Unity's immediate-mode GUI (GUI, GUILayout, GUIStyle...). Nothing is rendered:
 // each frame records what was drawn, in order, one line per horizontal group, so the host can
 // print the screen; the host's clicks, slider values and typing reach the controls on the next
-// frame.
+// frame, and the mouse rests on the control the host hovers.
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 
@@ -20,8 +20,12 @@ namespace UnityEngine
         private static int? _slide;
         private static float _slideValue;
         private static string _typed;
+        private static string _hover;
+        private static int _hoverNth;
+        private static int _hoverSeen;
 
-        public static Matrix4x4 matrix { get; set; }
+        /// <summary>Unscaled until a caller scales it, as in Unity.</summary>
+        public static Matrix4x4 matrix { get; set; } = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(1f, 1f, 1f));
 
         public static Color color { get; set; } = Color.white;
 
@@ -32,6 +36,12 @@ namespace UnityEngine
 
         /// <summary>Host side: the click that found no control on the last frame, or null.</summary>
         public static string Missed { get; private set; }
+
+        /// <summary>Host side: the hover that found no control on the last frame, or null.</summary>
+        public static string HoverMissed { get; private set; }
+
+        /// <summary>The rect of the last button or toggle drawn; see <see cref="GUILayoutUtility.GetLastRect"/>.</summary>
+        internal static Rect LastRect { get; private set; }
 
         public static Rect Window(int id, Rect clientRect, WindowFunction func, GUIContent content, GUIStyle style)
         {
@@ -56,6 +66,13 @@ namespace UnityEngine
             _clickNth = nth;
         }
 
+        /// <summary>Host side: from the next frame on, the mouse rests on the nth button or toggle whose text is this.</summary>
+        public static void HoverNext(string text, int nth = 1)
+        {
+            _hover = text;
+            _hoverNth = nth;
+        }
+
         /// <summary>Host side: the nth slider (from 1, in drawing order) returns this value next frame.</summary>
         public static void SlideNext(int nth, float value)
         {
@@ -70,12 +87,14 @@ namespace UnityEngine
         {
             Current.Clear();
             _sliders = 0;
+            _hoverSeen = 0;
         }
 
         internal static void EndFrame()
         {
             Drawn = Current.ToArray();
             Missed = _click;
+            HoverMissed = _hoverSeen < _hoverNth ? _hover : null;
             _click = null;
             _slide = null;
             _typed = null;
@@ -109,10 +128,18 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>True once, for the control the host clicked; rich-text tags and a leading dot are ignored.</summary>
+        /// <summary>
+        /// True once, for the control the host clicked; rich-text tags and a leading dot are ignored.
+        /// The hovered control's rect holds the mouse once the GUI matrix's scale is taken off it,
+        /// as a laid-out rect would at any scale; every other rect is empty.
+        /// </summary>
         internal static bool Clicked(string text)
         {
-            if (_click == null || (Plain(text) != _click && Plain(text).TrimStart('●', ' ') != _click) || --_clickNth > 0)
+            var mouse = Event.current.mousePosition;
+            LastRect = Reads(text, _hover) && ++_hoverSeen == _hoverNth
+                ? new Rect(mouse.x / matrix.scale.x - 0.5f, mouse.y / matrix.scale.y - 0.5f, 1f, 1f)
+                : default;
+            if (!Reads(text, _click) || --_clickNth > 0)
             {
                 return false;
             }
@@ -135,6 +162,8 @@ namespace UnityEngine
             Record($"[{result}_]");
             return result;
         }
+
+        private static bool Reads(string text, string wanted) => wanted != null && (Plain(text) == wanted || Plain(text).TrimStart('●', ' ') == wanted);
 
         internal static string Plain(string text) => Regex.Replace(text, "<[^>]+>", string.Empty);
     }
@@ -210,10 +239,10 @@ namespace UnityEngine
     {
     }
 
-    /// <summary>There is no layout, so every rect is empty.</summary>
+    /// <summary>There is no layout, so every rect is empty but the hovered control's.</summary>
     public static class GUILayoutUtility
     {
-        public static Rect GetLastRect() => default;
+        public static Rect GetLastRect() => GUI.LastRect;
 
         public static Rect GetRect(float width, float height, params GUILayoutOption[] options) => default;
     }

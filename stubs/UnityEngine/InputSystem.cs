@@ -11,7 +11,18 @@ namespace UnityEngine.InputSystem
         D,
         S,
         W,
-        F8
+        F1,
+        F2,
+        F3,
+        F4,
+        F5,
+        F6,
+        F7,
+        F8,
+        F9,
+        F10,
+        F11,
+        F12
     }
 
     public sealed class KeyControl
