@@ -32,6 +32,7 @@ namespace IsntItReallyFunHuh.Tests
             {
                 File.Delete(ConfigPath);
             }
+
             // Seeded, so a test that rolls pranks or places spawns repeats itself.
             UnityEngine.Random.InitState(1);
             new GameObject("BepInEx_Manager").AddComponent<Plugin>();

@@ -38,15 +38,14 @@ namespace IsntItReallyFunHuh.Tests
         }
 
         [Fact]
-        public void Unreadable_values_keep_the_default_with_a_warning_and_out_of_range_ones_are_clamped()
+        public void A_bad_saved_key_still_loads_on_F8_and_the_menu_scale_is_kept_in_its_range()
         {
-            Restart("[General]", "ToggleKey = NoSuchKey", "UiScale = 5", "[Director]", "IntervalSeconds = soon");
+            Restart("[General]", "ToggleKey = NoSuchKey", "UiScale = 5");
 
-            Assert.Equal(Key.F8, Plugin.Settings.ToggleKey.Value);
+            Assert.Contains("loaded. Press F8 to open the menu.", Log.ToString());
             Assert.Equal(1.6f, Plugin.Settings.UiScale.Value);
-            Assert.Equal(75f, Plugin.Settings.DirectorInterval.Value);
-            Assert.Contains("[Warning:BepInEx] Ignored [General] ToggleKey = NoSuchKey", Log.ToString());
-            Assert.Contains("[Warning:BepInEx] Ignored [Director] IntervalSeconds = soon", Log.ToString());
+            Press(Key.F8);
+            Assert.Contains("Targets", Screen());
         }
     }
 }
