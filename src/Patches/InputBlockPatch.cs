@@ -59,12 +59,13 @@ namespace IsntItReallyFunHuh.Patches
     }
 
     /// <summary>
-    /// Skips the game's pause handling while the window blocks input.
+    /// Skips the game's pause handling while the window blocks input and the player's setting
+    /// allows blocking.
     /// </summary>
     [HarmonyPatch(typeof(GUIManager), "UpdatePaused")]
     internal static class PauseBlockPatch
     {
         [HarmonyPrefix]
-        private static bool Prefix() => !Plugin.Window.BlocksInput;
+        private static bool Prefix() => !Plugin.Window.BlocksInput || !Plugin.Settings.BlockGameplayInput.Value;
     }
 }

@@ -60,7 +60,6 @@ internal sealed class FunWindow
     private string _itemFilter = string.Empty;
     private Vector2 _itemScroll;
 
-    private float _screenScale = 1f;
     private SpawnSide _spawnSide = SpawnSide.Front;
     private float _spawnDistance = 6f;
     private int _zombieCount = 2;
@@ -162,8 +161,6 @@ internal sealed class FunWindow
         // Keep this clamp identical to the one in CenterIfOffscreen, or the on-screen clamping
         // will use a different scale than drawing.
         float scale = Mathf.Clamp(Plugin.Settings.UiScale.Value, 0.6f, 2f);
-        // Stored for the hover hit-test in DrawPrankButton.
-        _screenScale = scale;
         Matrix4x4 previous = GUI.matrix;
         // Layout stays in fixed units and the matrix scales it. At scale 1.5 the 760×720 window
         // covers 1140×1080 screen pixels.
@@ -444,7 +441,8 @@ internal sealed class FunWindow
         }
 
         Rect last = GUILayoutUtility.GetLastRect();
-        Vector2 mouse = Event.current.mousePosition / _screenScale;
+        // Unity hands the mouse in the GUI's local units under the scaled matrix, as the rect is.
+        Vector2 mouse = Event.current.mousePosition;
         if (last.Contains(mouse))
         {
             // Nothing ever clears _hoverHint, so the footer keeps the last hovered hint until

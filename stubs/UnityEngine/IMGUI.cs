@@ -23,6 +23,8 @@ namespace UnityEngine
         private static string _hover;
         private static int _hoverNth;
         private static int _hoverSeen;
+        private static int _controls;
+        private static Vector2 _mouse = new(-1f, -1f);
 
         /// <summary>Unscaled until a caller scales it, as in Unity.</summary>
         public static Matrix4x4 matrix { get; set; } = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(1f, 1f, 1f));
@@ -42,6 +44,9 @@ namespace UnityEngine
 
         /// <summary>The rect of the last button or toggle drawn; see <see cref="GUILayoutUtility.GetLastRect"/>.</summary>
         internal static Rect LastRect { get; private set; }
+
+        /// <summary>The mouse as Unity hands it: in the GUI's local units under <see cref="matrix"/>.</summary>
+        internal static Vector2 MousePosition => new(_mouse.x / matrix.scale.x, _mouse.y / matrix.scale.y);
 
         public static Rect Window(int id, Rect clientRect, WindowFunction func, GUIContent content, GUIStyle style)
         {
@@ -88,6 +93,7 @@ namespace UnityEngine
             Current.Clear();
             _sliders = 0;
             _hoverSeen = 0;
+            _controls = 0;
         }
 
         internal static void EndFrame()
@@ -130,15 +136,17 @@ namespace UnityEngine
 
         /// <summary>
         /// True once, for the control the host clicked; rich-text tags and a leading dot are ignored.
-        /// The hovered control's rect holds the mouse once the GUI matrix's scale is taken off it,
-        /// as a laid-out rect would at any scale; every other rect is empty.
+        /// Buttons and toggles are laid out one under another in local units, and the mouse rests,
+        /// in screen pixels, on the middle of the hovered one, so a hit-test holds at any GUI scale.
         /// </summary>
         internal static bool Clicked(string text)
         {
-            var mouse = Event.current.mousePosition;
-            LastRect = Reads(text, _hover) && ++_hoverSeen == _hoverNth
-                ? new Rect(mouse.x / matrix.scale.x - 0.5f, mouse.y / matrix.scale.y - 0.5f, 1f, 1f)
-                : default;
+            LastRect = new Rect(0f, _controls++ * 20f, 200f, 20f);
+            if (Reads(text, _hover) && ++_hoverSeen == _hoverNth)
+            {
+                _mouse = new Vector2(100f * matrix.scale.x, (LastRect.y + 10f) * matrix.scale.y);
+            }
+
             if (!Reads(text, _click) || --_clickNth > 0)
             {
                 return false;
@@ -239,7 +247,7 @@ namespace UnityEngine
     {
     }
 
-    /// <summary>There is no layout, so every rect is empty but the hovered control's.</summary>
+    /// <summary>Only buttons and toggles are laid out; every other rect is empty.</summary>
     public static class GUILayoutUtility
     {
         public static Rect GetLastRect() => GUI.LastRect;
@@ -251,7 +259,7 @@ namespace UnityEngine
     {
         public static Event current { get; } = new();
 
-        public Vector2 mousePosition { get; }
+        public Vector2 mousePosition => GUI.MousePosition;
     }
 
     public sealed class GUIContent
