@@ -127,8 +127,8 @@ namespace IsntItReallyFunHuh.Pranks
             {
                 var type = (CharacterAfflictions.STATUSTYPE)i;
 
-                // This one status type is left at zero, so mercy never reduces it.
-                if (type == (CharacterAfflictions.STATUSTYPE)13)
+                // Petrify is left at zero, so mercy never reduces it.
+                if (type == CharacterAfflictions.STATUSTYPE.Petrify)
                 {
                     values[i] = 0f;
                     continue;
