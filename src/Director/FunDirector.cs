@@ -98,8 +98,8 @@ namespace IsntItReallyFunHuh.Director
         {
             // The interval is at least 15 s and is jittered by ±35%. A setting of 60 gives 39–81
             // s.
-            var @base = Mathf.Max(15f, settings.DirectorInterval.Value);
-            _nextAt = Time.unscaledTime + (@base * Random.Range(0.65f, 1.35f));
+            var interval = Mathf.Max(15f, settings.DirectorInterval.Value);
+            _nextAt = Time.unscaledTime + (interval * Random.Range(0.65f, 1.35f));
         }
     }
 }

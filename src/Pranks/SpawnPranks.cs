@@ -10,7 +10,7 @@ namespace IsntItReallyFunHuh.Pranks
 {
     /// <summary>
     /// Network-visible monster pranks. Photon instantiates the vanilla prefabs, so every client
-    /// sees the spider or zombie rather than a local impostor.
+    /// sees the Scoutmaster or zombie rather than a local impostor.
     /// </summary>
     internal static class SpawnPranks
     {
