@@ -6,7 +6,6 @@ using IsntItReallyFunHuh.Director;
 using IsntItReallyFunHuh.Patches;
 using IsntItReallyFunHuh.UI;
 using IsntItReallyFunHuh.Pranks;
-using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.SceneManagement;
 

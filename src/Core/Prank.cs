@@ -1,8 +1,6 @@
 using System;
 using IsntItReallyFunHuh.Localization;
-using IsntItReallyFunHuh.Pranks;
 using Photon.Pun;
-using UnityEngine;
 
 namespace IsntItReallyFunHuh.Core
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using IsntItReallyFunHuh.Localization;
 using IsntItReallyFunHuh.Pranks;
-using UnityEngine;
 
 namespace IsntItReallyFunHuh.Core;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using IsntItReallyFunHuh.Config;
 using IsntItReallyFunHuh.Core;
-using IsntItReallyFunHuh.UI;
 using Photon.Pun;
 using UnityEngine;
 

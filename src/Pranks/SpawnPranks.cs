@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Photon.Pun;
-using IsntItReallyFunHuh.Config;
-using IsntItReallyFunHuh.Patches;
 using UnityEngine;
 
 namespace IsntItReallyFunHuh.Pranks
